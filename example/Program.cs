@@ -35,7 +35,7 @@ namespace CommerceRewriteContentExtension.Example
             }
 
             var handler = container.GetInstance<PartialRouteHandler>();
-            handler.RegisterPartialRouter(new PartialRouter<PageData, CatalogContentBase>(new HierarchicalCatalogPartialRouter(() => null, root, true)));
+            handler.RegisterPartialRouter(new PartialRouter<PageData, CatalogContentBase>(new HierarchicalCatalogPartialRouter(() => start.ContentLink, root, true)));
             foreach (var path in args)
             {
                 var found = handler.RoutePartial(start, new SegmentContext { RemainingPath = path }) as CatalogContentBase;
