@@ -3,7 +3,6 @@
  * catalog router from pages to catalog content, a wrapping router that strips and adds the
  * configured ending is registered in its place; any other router is registered unchanged.
  */
-using CommerceRewriteContentExtension;
 using EPiServer.Commerce.Catalog.ContentTypes;
 using EPiServer.Commerce.Routing;
 using EPiServer.Core;
